@@ -282,13 +282,12 @@ namespace Dorvitec.Generic
         {
             get
             {
-                // The getter reads Torvoza.Common.GlobalObject.VipMode rather than _VipMode, so a
-                // value set here is not what get returns.
+                // Kept with the framework's Torvoza.Common.GlobalObject.VipMode.
                 return Torvoza.Common.GlobalObject.VipMode;
             }
             set
             {
-                _VipMode = value;
+                Torvoza.Common.GlobalObject.VipMode = value;
             }
         }
 
@@ -452,6 +451,7 @@ namespace Dorvitec.Generic
         {
             // In offline version mode the local copy of the rights is tried first. If it is empty
             // and the client is online, it is fetched from the server by user.
+            _DtRightList = null;
             if (GlobalDorvitec.VersionMode == VersionMode.Offline)
                 _DtRightList = _LocalRight.GetRightAdd(userID);
 

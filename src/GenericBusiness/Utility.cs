@@ -106,13 +106,13 @@ namespace Dorvitec.GenericBusiness
             // even when no limit applies.
             int days = GetFindBillFilterDays();
             DateTime serverDate = dorvitecGeneric.GetServerDate();
-            if (days == 0)
+            if (days == -1)
             {
                 return fromDate;
             }
-            // For example, with days = 7 and server date 10th 15:00, beginDate is 3rd 15:00. The
-            // time of day is kept from the server date.
-            var beginDate = serverDate.AddDays(-days);
+            // Whole days back from the server date: with days = 7 and server date 10th 15:00,
+            // beginDate is 3rd 00:00, and with days = 0 it is today 00:00.
+            var beginDate = serverDate.Date.AddDays(-days);
 
             DateTime ret;
             // DateTime.MinValue means the caller gave no start date, so the limit itself becomes
