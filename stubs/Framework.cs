@@ -53,7 +53,7 @@ namespace Torvoza.Com.Agent
             DataTable dt = Torvoza.Fgs.Agent.Generic.GetTableData("RightAdd");
             DataSet ds = new DataSet();
             ds.Tables.Add(dt.Clone());
-            foreach (DataRow dr in dt.Select())
+            foreach (DataRow dr in dt.Rows)
             {
                 if (GenericObject.ConvertToString(dr["UserNo"]) == userID)
                     ds.Tables[0].ImportRow(dr);

@@ -1,7 +1,6 @@
 // Stand-in for the Generic web service's client; its server can't be had here, so it answers from
 // the stand-in server's server.xml (see Framework.cs) and this machine's clock.
 using System;
-using System.Data;
 using System.Linq;
 using Dorvitec.Generic.WsDorvitecGeneric;
 
