@@ -150,6 +150,11 @@ namespace Dorvitec.Tests
 
             rights.Init("002");
             Assert.True(rights.IsHaveModuleRight("AllowFindBillFilterDays"));
+
+            Write("localdb.xml", "");
+            GenericObject.IsOffline = true;
+            rights.Init("002");
+            Assert.False(rights.IsHaveModuleRight("AllowFindBillFilterDays"));
         }
 
         [Fact]

@@ -462,8 +462,10 @@ namespace Dorvitec.Generic
             }
 
             // Keying on ModuleID lets rows be looked up by module. Setting the key fails if
-            // ModuleID repeats in the loaded rows.
-            _DtRightList.PrimaryKey = new DataColumn[] { _DtRightList.Columns["ModuleID"] };
+            // ModuleID repeats in the loaded rows. While offline with no local table nothing is
+            // loaded, and the operator has no rights.
+            if (_DtRightList != null)
+                _DtRightList.PrimaryKey = new DataColumn[] { _DtRightList.Columns["ModuleID"] };
         }
 
         ///<summary>
