@@ -59,9 +59,7 @@ namespace Dorvitec.Generic
         private DataTable _DtBarcodeSetting = null;
         public String GetOption(String name)
         {
-            String Value = "";
-            Value = Torvoza.Eip.CacheManager.GetOption(name);
-            return Value;
+            return Torvoza.Eip.CacheManager.GetOption(name);
         }
         OptionsBusiness _LocalOption = new OptionsBusiness();
         /// <summary>

@@ -28,8 +28,7 @@ namespace Dorvitec.GenericBusiness
             bool saveToLocal;
             bool.TryParse(GlobalDorvitec.CacheManager.GetOption("IsSaveToLocal"), out saveToLocal);
             bool isUseTempTable = GlobalDorvitec.CacheManager.GetOption("IsSaveToTempTable").Trim() == "1";
-            bool AlwaysOnLine = !offline && !saveToLocal && !isUseTempTable;
-            return AlwaysOnLine;
+            return !offline && !saveToLocal && !isUseTempTable;
         }
 
         /// <summary>
@@ -46,9 +45,9 @@ namespace Dorvitec.GenericBusiness
             // AllowFindBillFilterDays right. Otherwise the result is 0. Zero or negative user
             // values fall through to the option.
             int days = 0;
-            int dayS = GetBillFindDaysByUserNo();
-            if (dayS > 0)
-                return dayS;
+            int userDays = GetBillFindDaysByUserNo();
+            if (userDays > 0)
+                return userDays;
 
             if (RightAddList.IsHaveModuleRightStatic("AllowFindBillFilterDays"))
             {
