@@ -10,7 +10,7 @@ using DorvitecLibGeneric;
 namespace Example
 {
     /// <summary>
-    /// The host's part: sets up the session for an operator and prints what each job gives.
+    /// The host's part: sets up the session for an operator and prints what each part of the library gives.
     /// Usage: [operator] [offline]
     /// </summary>
     class Program

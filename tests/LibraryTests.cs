@@ -16,7 +16,7 @@ namespace Dorvitec.Tests
     /// Each test starts online, in the online version, with the server tables below and an empty
     /// local database.
     /// </summary>
-    public class JobTests
+    public class LibraryTests
     {
         private static readonly String Dir = AppDomain.CurrentDomain.BaseDirectory;
         private static readonly String SysLog = Path.Combine(Dir, "syslog.txt");
@@ -28,7 +28,7 @@ namespace Dorvitec.Tests
             + RightAdd("002", "AllowFindBillFilterDays", "1", "1", "1", "1", "1", "1")
             + Size("C1", "S") + Size("C1", "M") + Size("C1", "L") + Size("C2", "28");
 
-        public JobTests()
+        public LibraryTests()
         {
             GlobalDorvitec.VersionMode = VersionMode.Online;
             GenericObject.IsOffline = false;
