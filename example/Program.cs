@@ -10,7 +10,8 @@ using DorvitecLibGeneric;
 namespace Example
 {
     /// <summary>
-    /// The host's part: sets up the session for an operator and prints what each part of the library gives.
+    /// The host's part: sets up the session for an operator and prints what each part of the
+    /// library gives.
     /// Usage: [operator] [offline]
     /// </summary>
     class Program
